@@ -1,7 +1,5 @@
 using Unity.Cinemachine;
 using UnityEngine;
-using UnityEngine.InputSystem.Utilities;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// A pawn stays disabled until possessed, and then reads input from MyInputManager every frame.
