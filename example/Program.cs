@@ -36,7 +36,8 @@ public static class Host
         if (w.Length == 0) return;
         switch (w[0])
         {
-            case "press": foreach (var a in Actions(w[1])) a.Press(); break;
+            // A key press reaches the actions that are enabled when it comes.
+            case "press": foreach (var a in Actions(w[1]).Where(a => a.enabled).ToList()) a.Press(); break;
             case "release": foreach (var a in Actions(w[1])) a.Release(); break;
             case "move":
             case "look":

@@ -24,11 +24,11 @@ public class BunnyHop : PlayerPawn
         base.Update();
         
         // Grounded while falling counts as landing. The coyote window restarts, and if there is
-        // move input the bunny hops again automatically.
+        // move input, or a press came within JumpBufferThreshold, the bunny hops again.
         if (characterController.isGrounded && velocity.y < 0)
         {
             coyoteTimeStart = Time.time; 
-            if (move.magnitude > 0.2f)
+            if (move.magnitude > 0.2f || Time.time - earlyJumpPressedTime < JumpBufferThreshold)
             {
                 Jump();
             }

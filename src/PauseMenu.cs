@@ -20,12 +20,23 @@ public class PauseMenu : MonoBehaviour
         Instance = this;
     }
 
+    private System.Action<InputAction.CallbackContext> toggleHandler, restartHandler;
+
     void Start()
     {
-        // Subscribed lambdas are never removed. They capture this instance.
-        MyInputManager.Input.Player.Esc.started += ctx => TogglePause();
-        MyInputManager.Input.Player.Restart.started += ctx => RestartLevel();
-        MyInputManager.Input.UI.Esc.started += ctx => TogglePause();
+        // Stored in fields so the same delegates can be removed in OnDestroy.
+        toggleHandler = ctx => TogglePause();
+        restartHandler = ctx => RestartLevel();
+        MyInputManager.Input.Player.Esc.started += toggleHandler;
+        MyInputManager.Input.Player.Restart.started += restartHandler;
+        MyInputManager.Input.UI.Esc.started += toggleHandler;
+    }
+
+    private void OnDestroy()
+    {
+        MyInputManager.Input.Player.Esc.started -= toggleHandler;
+        MyInputManager.Input.Player.Restart.started -= restartHandler;
+        MyInputManager.Input.UI.Esc.started -= toggleHandler;
     }
 
     public void TogglePause()

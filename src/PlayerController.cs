@@ -157,13 +157,12 @@ public class PlayerController : MonoBehaviour
 
     private void OnInteractStarted(InputAction.CallbackContext ctx)
     {
+        holdTimer = 0;
+
         if (UIManager.Instance.storeTarget != null)
         {
             UIManager.Instance.CollectableAccept();
-            return;
         }
-        
-        holdTimer = 0;
     }
 
     private void OnInteractCanceled(InputAction.CallbackContext ctx)

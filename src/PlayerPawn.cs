@@ -117,14 +117,19 @@ public class PlayerPawn : MonoBehaviour
         MyInputManager.Input.Player.Jump.canceled -= OnAbilityCanceled;
     }
 
-    protected void Start()
+    // Set on Awake, because a freshly instantiated body is possessed before its Start runs.
+    protected void Awake()
     {
         characterController = GetComponent<CharacterController>();
         audioSrc = GetComponent<AudioSource>();
+    }
 
-        // Bodies that are not the default start inert and wait for OnPossessed.
+    protected void Start()
+    {
+        // Bodies that are not the default start inert and wait for OnPossessed. One possessed
+        // before its Start (a spawned Interactor) stays enabled and keeps its input.
         if (!IsDefaultBody) {
-            enabled = false;
+            enabled = isControlled;
             return;
         }
 

@@ -152,6 +152,8 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name) { this.name = name; }
 
+        public bool enabled => map.enabled;
+
         public TValue ReadValue<TValue>() where TValue : struct => map.enabled && value is TValue v ? v : default;
 
         /// <summary>The host holds a value, such as a stick or mouse delta, until it sets another.</summary>
