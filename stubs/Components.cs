@@ -34,7 +34,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material instance;
-        public Material sharedMaterial = new Material();
+        Material sharedMaterial = new Material();
         public int sortingOrder;
         /// <summary>This renderer's own copy of the shared material.</summary>
         public Material material { get => instance ??= new Material(sharedMaterial); set => instance = value; }
@@ -183,10 +183,9 @@ namespace UnityEngine.InputSystem
     public class InputActionMap
     {
         readonly List<InputAction> actions = new List<InputAction>();
-        public readonly string name;
         public bool enabled { get; private set; }
 
-        public InputActionMap(string name) { this.name = name; }
+        public InputActionMap(string name) { }
 
         public InputAction AddAction(string actionName)
         {

@@ -33,7 +33,7 @@ namespace UnityEngine
         public Vector3 moveDirection;
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
@@ -49,7 +49,7 @@ namespace UnityEngine
         }
 
         internal bool Live => enabled && !destroyed && gameObject.activeInHierarchy;
-        internal virtual (Vector3 min, Vector3 max) Box => (transform.position, transform.position);
+        internal abstract (Vector3 min, Vector3 max) Box { get; }
 
         internal static (Vector3, Vector3) Around(Vector3 center, Vector3 size) => (center - size / 2, center + size / 2);
     }
