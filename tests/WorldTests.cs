@@ -28,10 +28,10 @@ public class WorldTests
         Run("wait 1");
         Assert.True(patch.killCollider.enabled);
         Put(Body, patch.transform.position.x, patch.transform.position.z);
-        Run("wait 0.5");
+        Run("wait 0.2"); // briefly: several armed patches overlap here, and each one hurts
         Assert.True(Body.deadProgress > 0);
         Assert.True(patch.infectingAnimal);
-        Put(Body, 12, 20);
+        Put(Body, 14, 0); // not back at 12, 20: the patch left there has armed by now
         Run("wait 3");
         Assert.False(patch);
     }
