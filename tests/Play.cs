@@ -29,13 +29,6 @@ static class Play
 
     public static void Put(Component c, float x, float z, float y = 1) => c.transform.position = new Vector3(x, y, z);
 
-    public static T Get<T>(object target, string field)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new System.MissingFieldException(field);
-    }
+    public static T Get<T>(object target, string field) =>
+        (T)(Scenes.Field(target, field) ?? throw new System.MissingFieldException(field)).GetValue(target);
 }
