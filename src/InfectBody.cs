@@ -6,9 +6,8 @@ public class InfectBody : MonoBehaviour
 
      private void OnTriggerEnter(Collider other)
      {
-         // Expects every collider entering this trigger to carry a PlayerPawn. Only the controlled
-         // one infects.
-         if(other.gameObject.GetComponent<PlayerPawn>().isControlled)
+         // Only the controlled body infects; a collider without a PlayerPawn is passed over.
+         if(other.TryGetComponent(out PlayerPawn otherPawn) && otherPawn.isControlled)
          {
              // Infect
              other.gameObject.GetComponent<MyceliumSpawner>().infectingAnimal = true;
@@ -20,7 +19,7 @@ public class InfectBody : MonoBehaviour
 
      private void OnTriggerExit(Collider other)
      {
-         if(other.gameObject.GetComponent<PlayerPawn>().isControlled)
+         if(other.TryGetComponent(out PlayerPawn otherPawn) && otherPawn.isControlled)
          {
              other.gameObject.GetComponent<MyceliumSpawner>().infectingAnimal = false;
          }

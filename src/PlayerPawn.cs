@@ -87,6 +87,9 @@ public class PlayerPawn : MonoBehaviour
         }
 
         MyInputManager.Input.Player.Enable();
+        // Removed first, so choosing the controlled body again does not subscribe them twice.
+        MyInputManager.Input.Player.Jump.started -= OnAbilityStarted;
+        MyInputManager.Input.Player.Jump.canceled -= OnAbilityCanceled;
         MyInputManager.Input.Player.Jump.started += OnAbilityStarted;
         MyInputManager.Input.Player.Jump.canceled += OnAbilityCanceled;
     }

@@ -30,7 +30,7 @@ public class Squirell : PlayerPawn
             return;
 
         // raycast in forward direction 
-        if (Physics.Raycast(transform.position- Vector3.down*0.3f, Camera.main.transform.forward, out RaycastHit hit, checkDistance, WallLayerMask)
+        if (Physics.Raycast(transform.position+ Vector3.down*0.3f, Camera.main.transform.forward, out RaycastHit hit, checkDistance, WallLayerMask)
             && hit.collider.gameObject.CompareTag("ClimbableWall"))
         {
             // The lower ray alone gives a slow slide. When the upper ray also hits a climbable

@@ -175,6 +175,9 @@ public class BodyTests
         Run("press Jump", "move 0 1", "wait 0.5");
         Assert.True(squirell.transform.position.y > 2.5f);
         Assert.InRange(squirell.transform.position.z, 18.9f, 19.2f);
+        // At the top the lower ray alone holds the body above the wall's edge.
+        Run("move 0 0", "wait 1.5");
+        for (int i = 0; i < 30; i++) { Engine.Step(); Assert.True(squirell.transform.position.y > 6); }
         Run("release Jump", "move 0 0");
         Assert.True(squirell.transform.position.z > 26);
     }
