@@ -67,17 +67,17 @@ public class MyceliumSpawner : MonoBehaviour
             Quaternion randomYaw = Quaternion.AngleAxis(Random.Range(0f, 360f), hit.normal);
             Quaternion finalRot = randomYaw * baseRot;
             
-            Vector3 localPos = hit.point;
+            Vector3 patchPosition = hit.point;
             // The jitter is only on world X/Z, so on sloped ground the patch stays at the hit
             // point's height.
-            localPos += new Vector3(
+            patchPosition += new Vector3(
                 Random.Range(-randomOffset, randomOffset),
                 0,
                 Random.Range(-randomOffset, randomOffset)
             );
             
             // Subtracting a negative Y places the patch 0.05 above the hit point.
-            MyceliumUpdate myceliumObject = Instantiate(myceliumScript, localPos - new Vector3(0, -0.05f, 0), finalRot);
+            MyceliumUpdate myceliumObject = Instantiate(myceliumScript, patchPosition - new Vector3(0, -0.05f, 0), finalRot);
             myceliumObject.SummonerPlayer = transform;
             myceliumObject.blendSpeed = blendSpeed;
             myceliumObject.MaxDistanceToStartKilling = MaxDistanceToStartKilling;
@@ -85,13 +85,13 @@ public class MyceliumSpawner : MonoBehaviour
             myceliumObject.InitScale = InitScale;
             myceliumObject.infectingAnimal = infectingAnimal;
             
-            var col = myceliumObject.GetComponent<Renderer>();
+            var patchRenderer = myceliumObject.GetComponent<Renderer>();
             // Each new patch gets a higher sorting order, so newer patches draw over older
             // overlapping ones.
-            col.sortingOrder = spawnIndex++;
+            patchRenderer.sortingOrder = spawnIndex++;
             // Starts invisible. MyceliumUpdate fades alpha in from its own field, which starts at
             // 0.
-            col.material.SetFloat("_alpha", 0);
+            patchRenderer.material.SetFloat("_alpha", 0);
         }
     }
 }

@@ -176,7 +176,7 @@ public class PlayerPawn : MonoBehaviour
     {
         // If a wall slowed the controller, velocity is lowered to what it really moved. Without
         // this, speed builds up against obstacles.
-        if (VectorXZMagnitudeSqrt(characterController.velocity) < VectorXZMagnitudeSqrt(velocity))
+        if (VectorXZSqrMagnitude(characterController.velocity) < VectorXZSqrMagnitude(velocity))
         {
             velocity.x = characterController.velocity.x;
             velocity.z = characterController.velocity.z;
@@ -196,7 +196,7 @@ public class PlayerPawn : MonoBehaviour
     /// <summary>
     /// Gives the squared length on the XZ plane and takes no square root. The Abs has no effect.
     /// </summary>
-    float VectorXZMagnitudeSqrt(Vector3 v)
+    float VectorXZSqrMagnitude(Vector3 v)
     {
         return Mathf.Abs(v.x*v.x+v.z*v.z);
     }
