@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static Play;
 
-public class JobTests
+public class MenuAndMovementTests
 {
     [Fact]
     public void MainMenuWarnsThenStartsLevelOneOnAttack()
